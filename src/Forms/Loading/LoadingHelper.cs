@@ -1,0 +1,64 @@
+using System.Threading;
+
+namespace CNISClient.Forms.Loading {
+    /// <summary>
+    /// Shows at most one splash. It runs modal on its own STA background thread, so it keeps
+    /// painting while the caller's thread is busy.
+    /// </summary>
+    class LoadingHelper {
+
+        static readonly object syncLock = new object();
+
+        static LoadingForm loadingForm = null;
+
+        LoadingHelper() { }
+
+        public static void Show() {
+            Show(null);
+        }
+        public static void Show(string text) {
+            if (loadingForm != null) { return; }
+            Thread t = new Thread(() => ShowForm(text)) { IsBackground = true };
+            // Windows Forms windows need an STA thread.
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+        }
+
+        private delegate void CloseDelegate();
+
+        private static void ShowForm(string text) {
+            if (loadingForm != null) {
+                loadingForm.CloseOrder();
+                loadingForm = null;
+            }
+            //LoadingForm initian UI must be in UI thread
+            loadingForm = new LoadingForm(text);
+            loadingForm.TopMost = true;
+            // ShowDialog runs this thread's message loop until the form closes. IsBackground lets
+            // the process exit without waiting for it.
+            loadingForm.ShowDialog();
+        }
+
+
+        public static void Hide() {
+            Thread.Sleep(50);
+            if (loadingForm == null) {
+                return;
+            }
+            lock (syncLock) {
+                Thread.Sleep(50);
+                if (loadingForm == null) {
+                    return;
+                }
+                Thread.Sleep(50);
+                // The form must be closed on the thread that created it.
+                loadingForm.Invoke(new CloseDelegate(CloseFormInternal));
+            }
+        }
+
+        private static void CloseFormInternal() {
+            loadingForm.CloseOrder();
+            loadingForm = null;
+        }
+    }
+}
