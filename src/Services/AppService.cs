@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using CNISClient.Forms.App;
 using log4net;
 
 using System;

@@ -81,6 +81,10 @@ namespace CNISClient.Services
                     case "VerifySignature":
                         data = VerifySignature(param);
                         break;
+                    // 验证落款
+                    case "VerifyTimestamp":
+                        data = VerifyTimestamp(param);
+                        break;
                     // 开始登录
                     case "StartLogin":
                         data = StartLogin(param);

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using CNISClient.CDSS.CDSSInterface.Device;
-using CNISClient.Forms.CDSS;
 using log4net;
 
 using System;

@@ -1,3 +1,4 @@
+using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
@@ -39,7 +40,7 @@ namespace CNISClient.Utils
             // it.
             var caCertPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FounderIntermediateCA.p12");
             var subjectName = "cnis.tsd.example";//之前使用的主机无法连通
-            var clientPassword = "<SERVER_P12_PASSWORD>";
+            var clientPassword = "<server-cert-password>";
             // Validity starts one day back, so clocks slightly behind still accept it. Issued now:
             // valid from yesterday to 365 days ahead, a 366-day span.
             var days = 365;

@@ -34,9 +34,10 @@ namespace CNISClient.Forms.Loading {
             //LoadingForm initian UI must be in UI thread
             loadingForm = new LoadingForm(text);
             loadingForm.TopMost = true;
-            // ShowDialog runs this thread's message loop until the form closes. IsBackground lets
-            // the process exit without waiting for it.
-            loadingForm.ShowDialog();
+            // Application.Run runs this thread's message loop until the form closes; unlike
+            // ShowDialog, it leaves the other threads' windows enabled under Mono. IsBackground
+            // lets the process exit without waiting for it.
+            System.Windows.Forms.Application.Run(loadingForm);
         }
 
 

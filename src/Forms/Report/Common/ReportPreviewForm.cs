@@ -1,5 +1,5 @@
 using CNISClient.Common.Utils;
-using CNISClient.Services.ReportService;
+using CNISClient.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PdfiumViewer;

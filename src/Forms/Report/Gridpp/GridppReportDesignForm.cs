@@ -73,6 +73,8 @@ namespace CNISClient.Forms.Report.Gridpp
             this.axGRDesigner1.Post();
             this.axGRDesigner1.OpenReport += this.AxGRDesigner1_OpenReport;
             this.axGRDesigner1.SaveReport += this.AxGRDesigner1_SaveReport;
+            this.axGRDesigner1.RequestData += this.AxGRDesigner1_RequestData;
+            this.axGRDesigner1.BeforeDoAction += this.AxGRDesigner1_BeforeDoAction;
 
             this.Text = this.Text + "-" + reportName;
         }
@@ -175,7 +177,7 @@ namespace CNISClient.Forms.Report.Gridpp
             try
             {
                     List<ReportQueryItem> queryItems = BuildFromSelfSQL(report);
-                    Result<String> result = CNISClient.Common.Utils.HttpUtils.POST<string>("https://203.0.113.10:8080/rpt/executeQuery", queryItems, "application/json", "UTF-8");
+                    Result<String> result = CNISClient.Common.Utils.HttpUtils.POST<string>(System.Configuration.ConfigurationManager.AppSettings["ReportQueryUrl"], queryItems, "application/json", "UTF-8");
                     if (result.code == 0)
                     {
                         callback(report, true, result.data);

@@ -28,6 +28,14 @@ namespace CNISClient.Forms.Report.Gridpp
             InitializeComponent();
         }
 
+        /// <summary>
+        /// 构造函数，报表模板与数据从给定地址加载
+        /// </summary>
+        public GridppReportPreviewForm(string reportUrl, string dataUrl) : this()
+        {
+            axGRPrintViewer1.Report.ParameterByName(PARAM_REPORT_URL).AsString = new JObject { ["reportUrl"] = reportUrl, ["dataUrl"] = dataUrl }.ToString();
+        }
+
         [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
         public static extern bool SetForegroundWindow(int hWnd);
 
