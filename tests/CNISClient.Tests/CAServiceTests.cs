@@ -38,6 +38,14 @@ namespace CNISClient.Tests
         }
 
         [Fact]
+        public void SignatureAndTimestamp_gives_both_and_both_verify()
+        {
+            var result = Ca("SignatureAndTimestamp", new JObject { ["data"] = "record 3" })["data"];
+            Assert.True((bool)Ca("VerifySignature", new JObject { ["orginData"] = "record 3", ["signData"] = result["signData"] })["data"]);
+            Assert.NotNull((string)Ca("VerifyTimestamp", new JObject { ["orginData"] = "record 3", ["timestamp"] = result["timestamp"] })["data"]);
+        }
+
+        [Fact]
         public void GetUserPic_returns_bare_base64_of_the_seal()
         {
             string pic = (string)Ca("GetUserPic", new JObject { ["empName"] = "Li Lei" })["data"];

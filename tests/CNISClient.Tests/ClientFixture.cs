@@ -28,8 +28,6 @@ namespace CNISClient.Tests
         public ClientFixture()
         {
             log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));
-            reportServer = Process.Start(new ProcessStartInfo("python3", Path.Combine(RepoDir, "stubs", "ReportServer", "report_server.py")) { UseShellExecute = false, RedirectStandardOutput = true });
-            reportServer.StandardOutput.ReadLine();
             var shown = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
@@ -41,6 +39,9 @@ namespace CNISClient.Tests
             thread.IsBackground = true;
             thread.Start();
             Assert.True(shown.WaitOne(TimeSpan.FromSeconds(60)), "MainForm did not start");
+            reportServer = Process.Start(new ProcessStartInfo("python3", Path.Combine(RepoDir, "stubs", "ReportServer", "report_server.py")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            reportServer.BeginErrorReadLine();
+            reportServer.StandardOutput.ReadLine();
         }
 
         /// <summary>
@@ -109,7 +110,7 @@ namespace CNISClient.Tests
         public void Dispose()
         {
             MainForm.Invoke(new Action(MainForm.Close));
-            reportServer.Kill();
+            if (!reportServer.HasExited) reportServer.Kill();
         }
 
         private static string FindRepoDir()

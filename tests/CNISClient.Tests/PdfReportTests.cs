@@ -75,6 +75,33 @@ namespace CNISClient.Tests
         }
 
         [Fact]
+        public void Preview_clamps_a_page_past_the_end_to_the_last_page()
+        {
+            using (var client = new Client())
+            {
+                var request = Preview(ClientFixture.ReportServer + "report.pdf");
+                request["locationPage"] = 9;
+                client.Send(request);
+                var form = fixture.WaitForm<ReportPreviewForm>();
+                var viewer = (PdfViewer)ClientFixture.Field(form, "pdfViewer");
+                fixture.WaitUntil(() => viewer.Document != null && ((Label)ClientFixture.Field(form, "lblTotalPage")).Text == "3");
+                Assert.Equal(2, fixture.OnUi(() => viewer.Renderer.Page));
+                fixture.OnUi(() => { form.Close(); return null; });
+                client.Receive("Preview");
+            }
+        }
+
+        [Fact]
+        public void Preview_of_an_unknown_report_type_replies_false_with_a_message()
+        {
+            var request = Preview("report.xls");
+            request["reportType"] = "xls";
+            var reply = ClientFixture.Call(request);
+            Assert.False((bool)reply["data"]);
+            Assert.Contains("xls", (string)reply["message"]);
+        }
+
+        [Fact]
         public void Preview_of_a_missing_file_shows_the_failure_text()
         {
             using (var client = new Client())

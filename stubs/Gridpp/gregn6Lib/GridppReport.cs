@@ -1,4 +1,4 @@
-// Stand-in for the Grid++Report 6 COM engine (Windows only): the report object and the members CNISClient's report forms call.
+// Stand-in for the Grid++Report 6 COM engine (Windows only): the report object, its parts and enumerations.
 
 using System;
 using System.Collections.Generic;
@@ -7,229 +7,124 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
 
 namespace gregn6Lib
 {
     /// <summary>
-    /// A report: its layout (title, queries, parameters) and the records loaded into it.
+    /// A report's layout and loaded records. The layout is text of Key=Value lines (Title, QuerySQL, XmlTableName,
+    /// Detail.QuerySQL, Detail.XmlTableName, Parameter.&lt;Name&gt;); "\n", "\r" and "\\" in a value are escapes.
     /// </summary>
-    /// <remarks>
-    /// The layout is text of the stand-in's own, one Key=Value per line: Title, QuerySQL,
-    /// XmlTableName, Detail.QuerySQL, Detail.XmlTableName and Parameter.&lt;Name&gt;. In a value, "\n",
-    /// "\r" and "\\" stand for a line feed, a carriage return and a backslash.
-    /// </remarks>
     public interface IGridppReport
     {
-        /// <summary>
-        /// The report's title, shown above the records and used for export file names.
-        /// </summary>
+        /// <summary>The title, shown above the records.</summary>
         string Title { get; set; }
 
-        /// <summary>
-        /// Language of the viewer's toolbar: 1033 gives English, any other value Chinese.
-        /// </summary>
+        /// <summary>The viewer toolbar's language: 1033 English, else Chinese.</summary>
         int Language { get; set; }
 
-        /// <summary>
-        /// SQL that selects the report's master records.
-        /// </summary>
+        /// <summary>SQL that selects the master records.</summary>
         string QuerySQL { get; set; }
 
-        /// <summary>
-        /// Name of the master records' element in the data XML.
-        /// </summary>
+        /// <summary>Name of the master records' element in the data XML.</summary>
         string XmlTableName { get; set; }
 
-        /// <summary>
-        /// The detail grid, or null when the layout has no Detail.* line.
-        /// </summary>
+        /// <summary>The detail grid, or null when the layout has no Detail.* line.</summary>
         GRDetailGrid DetailGrid { get; }
 
-        /// <summary>
-        /// The report's parameters, in layout order.
-        /// </summary>
+        /// <summary>The parameters, in layout order.</summary>
         IEnumerable<GRParameter> Parameters { get; }
 
-        /// <summary>
-        /// The parameter with the given name (ignoring case). A name the layout lacks is added
-        /// with an empty value.
-        /// </summary>
+        /// <summary>The parameter of the name (ignoring case), added empty if missing.</summary>
         GRParameter ParameterByName(string name);
 
-        /// <summary>
-        /// Replaces the layout with the given text and drops any loaded records.
-        /// </summary>
+        /// <summary>Replaces the layout and drops the loaded records.</summary>
         void LoadFromStr(string layout);
 
-        /// <summary>
-        /// Replaces the layout with the given UTF-8 bytes (a byte[]) of layout text.
-        /// </summary>
+        /// <summary>Replaces the layout with UTF-8 bytes (a byte[]) of layout text.</summary>
         void LoadFromVariant(object data);
 
-        /// <summary>
-        /// The layout as text, in the format LoadFromStr reads.
-        /// </summary>
+        /// <summary>The layout text.</summary>
         string SaveToStr();
 
-        /// <summary>
-        /// Loads records: each child element of the root is a record and its child elements
-        /// are the fields. Columns are in order of first appearance.
-        /// </summary>
-        /// <returns>false when the text is not XML; the report then has no records</returns>
+        /// <summary>Loads records (each child of the root a record, its children the fields); false for non-XML.</summary>
         bool LoadDataFromXML(string xml);
 
-        /// <summary>
-        /// Whether records were loaded since the layout was last loaded.
-        /// </summary>
+        /// <summary>Whether records were loaded since the layout.</summary>
         bool DataLoaded { get; }
 
-        /// <summary>
-        /// The print settings that Print uses.
-        /// </summary>
+        /// <summary>The print settings that Print uses.</summary>
         GRPrinter Printer { get; }
 
-        /// <summary>
-        /// Prints the title and the records on the chosen printer (the default one unless the
-        /// dialog changes it).
-        /// </summary>
-        /// <param name="showPrintDialog">whether to show the print dialog first; Cancel prints nothing</param>
+        /// <summary>Prints the title and records, after the print dialog when asked.</summary>
         void Print(bool showPrintDialog);
 
-        /// <summary>
-        /// Writes the title and the records to a file of the given type.
-        /// </summary>
-        /// <param name="exportType">file type</param>
-        /// <param name="fileName">file to write; with the dialog, the suggested name</param>
-        /// <param name="showOptionDialog">whether to let the user choose the file first; Cancel writes nothing</param>
-        /// <param name="openFile">whether to open the written file with its program</param>
+        /// <summary>Writes the title and records to a file, after a file dialog when asked; opens it when asked.</summary>
         void ExportDirect(GRExportType exportType, string fileName, bool showOptionDialog, bool openFile);
 
-        /// <summary>
-        /// Starts an export whose options are set before Export. Only gretIMG is supported; it
-        /// returns an IGRE2IMGOption.
-        /// </summary>
+        /// <summary>Starts an image export (gretIMG only), returning its IGRE2IMGOption.</summary>
         object PrepareExport(GRExportType exportType);
 
-        /// <summary>
-        /// Runs the export that PrepareExport started.
-        /// </summary>
-        /// <param name="showOptionDialog">whether to show the options dialog, unless ShowOptionDlg already did</param>
+        /// <summary>Runs the prepared export, after the options dialog when asked and not yet shown.</summary>
         void Export(bool showOptionDialog);
 
-        /// <summary>
-        /// Ends the export that PrepareExport started.
-        /// </summary>
+        /// <summary>Ends the prepared export.</summary>
         void UnprepareExport();
 
-        /// <summary>
-        /// Writes the layout text, and after a "[Data]" line the loaded data XML, to a file.
-        /// </summary>
+        /// <summary>Writes the layout text and, after a "[Data]" line, the data XML to a file.</summary>
         void GenerateDocumentFile(string pathName);
     }
 
-    /// <summary>
-    /// The report type that the viewer and the designer hold.
-    /// </summary>
+    /// <summary>The report type that the viewer and the designer hold.</summary>
     public interface GridppReport : IGridppReport
     {
     }
 
-    /// <summary>
-    /// The report object, created with new GridppReportClass().
-    /// </summary>
+    /// <summary>The report object.</summary>
     public class GridppReportClass : GridppReport
     {
-        private const string KeyTitle = "Title";
-        private const string KeyQuerySQL = "QuerySQL";
-        private const string KeyXmlTableName = "XmlTableName";
-        private const string KeyDetailQuerySQL = "Detail.QuerySQL";
-        private const string KeyDetailXmlTableName = "Detail.XmlTableName";
-        private const string KeyParameterPrefix = "Parameter.";
+        // The loaded records' column names, in order of first appearance, and records ("" for a missing field).
+        internal readonly List<string> Columns = new List<string>();
+        internal readonly List<string[]> Rows = new List<string[]>();
 
-        private string title = "";
-        private string querySQL = "";
-        private string xmlTableName = "";
         private List<GRParameter> parameters = new List<GRParameter>();
-        private GRE2IMGOption preparedImageExport;
-
-        /// <summary>
-        /// An empty report: no title, queries, parameters or records.
-        /// </summary>
-        public GridppReportClass()
-        {
-            this.Printer = new GRPrinter();
-            this.DataColumns = new List<string>();
-            this.DataRows = new List<string[]>();
-        }
+        private string title = "", dataXml;
+        private GRE2IMGOption imageOption;
 
         /// <inheritdoc/>
-        public string Title
-        {
-            get { return this.title; }
-            set { this.title = value ?? ""; }
-        }
+        public string Title { get => this.title; set => this.title = value ?? ""; }
 
         /// <inheritdoc/>
         public int Language { get; set; }
 
         /// <inheritdoc/>
-        public string QuerySQL
-        {
-            get { return this.querySQL; }
-            set { this.querySQL = value ?? ""; }
-        }
+        public string QuerySQL { get; set; } = "";
 
         /// <inheritdoc/>
-        public string XmlTableName
-        {
-            get { return this.xmlTableName; }
-            set { this.xmlTableName = value ?? ""; }
-        }
+        public string XmlTableName { get; set; } = "";
 
         /// <inheritdoc/>
         public GRDetailGrid DetailGrid { get; private set; }
 
         /// <inheritdoc/>
-        public IEnumerable<GRParameter> Parameters
-        {
-            get { return this.parameters.AsReadOnly(); }
-        }
+        public IEnumerable<GRParameter> Parameters => this.parameters.AsReadOnly();
 
         /// <inheritdoc/>
-        public bool DataLoaded { get; private set; }
+        public bool DataLoaded => this.dataXml != null;
 
         /// <inheritdoc/>
-        public GRPrinter Printer { get; private set; }
-
-        /// <summary>
-        /// Column names of the loaded records.
-        /// </summary>
-        internal List<string> DataColumns { get; private set; }
-
-        /// <summary>
-        /// The loaded records, one value per column ("" where a record lacks the field).
-        /// </summary>
-        internal List<string[]> DataRows { get; private set; }
-
-        /// <summary>
-        /// The data XML last loaded, for GenerateDocumentFile.
-        /// </summary>
-        internal string DataXml { get; private set; }
+        public GRPrinter Printer { get; } = new GRPrinter();
 
         /// <inheritdoc/>
         public GRParameter ParameterByName(string name)
         {
-            if (name == null)
-            {
-                throw new ArgumentNullException("name");
-            }
             GRParameter parameter = this.parameters.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
             if (parameter == null)
             {
-                parameter = new GRParameter(name, "");
-                this.parameters.Add(parameter);
+                this.parameters.Add(parameter = new GRParameter { Name = name });
             }
             return parameter;
         }
@@ -237,58 +132,55 @@ namespace gregn6Lib
         /// <inheritdoc/>
         public void LoadFromStr(string layout)
         {
-            this.title = "";
-            this.querySQL = "";
-            this.xmlTableName = "";
+            this.Title = this.QuerySQL = this.XmlTableName = "";
             this.DetailGrid = null;
             this.parameters = new List<GRParameter>();
-            this.ClearData();
-
-            using (StringReader reader = new StringReader(layout ?? ""))
+            this.Columns.Clear();
+            this.Rows.Clear();
+            this.dataXml = null;
+            foreach (string line in (layout ?? "").Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None))
             {
-                string line;
-                while ((line = reader.ReadLine()) != null)
+                int equals = line.IndexOf('=');
+                string key = equals > 0 ? line.Substring(0, equals).Trim().ToLowerInvariant() : "";
+                string value = Regex.Replace(line.Substring(equals + 1), @"\\([\\nr])", m => m.Value == @"\n" ? "\n" : m.Value == @"\r" ? "\r" : @"\");
+                if (key.StartsWith("detail."))
                 {
-                    int equals = line.IndexOf('=');
-                    if (equals <= 0)
-                    {
-                        // Blank lines and lines without a key are skipped.
-                        continue;
-                    }
-                    string key = line.Substring(0, equals).Trim();
-                    string value = Unescape(line.Substring(equals + 1));
-                    this.ApplyLayoutLine(key, value);
+                    // Any Detail.* line gives the report a detail grid.
+                    this.DetailGrid = this.DetailGrid ?? new GRDetailGrid();
+                }
+                switch (key)
+                {
+                    case "title": this.Title = value; break;
+                    case "querysql": this.QuerySQL = value; break;
+                    case "xmltablename": this.XmlTableName = value; break;
+                    case "detail.querysql": this.DetailGrid.Recordset.QuerySQL = value; break;
+                    case "detail.xmltablename": this.DetailGrid.Recordset.XmlTableName = value; break;
+                    default:
+                        if (key.StartsWith("parameter.") && key.Length > 10)
+                        {
+                            this.ParameterByName(line.Substring(0, equals).Trim().Substring(10)).AsString = value;
+                        }
+                        break;
                 }
             }
         }
 
         /// <inheritdoc/>
-        public void LoadFromVariant(object data)
-        {
-            byte[] bytes = data as byte[];
-            if (bytes == null)
-            {
-                throw new ArgumentException("A byte[] of UTF-8 layout text is expected.", "data");
-            }
-            // GetString keeps a leading byte order mark, so it is removed here.
-            this.LoadFromStr(new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'));
-        }
+        public void LoadFromVariant(object data) => this.LoadFromStr(Encoding.UTF8.GetString((byte[])data).TrimStart('\uFEFF'));
 
         /// <inheritdoc/>
         public string SaveToStr()
         {
-            StringBuilder text = new StringBuilder();
-            AppendLine(text, KeyTitle, this.title);
-            AppendLine(text, KeyQuerySQL, this.querySQL);
-            AppendLine(text, KeyXmlTableName, this.xmlTableName);
+            var lines = new List<string> { "Title", this.Title, "QuerySQL", this.QuerySQL, "XmlTableName", this.XmlTableName };
             if (this.DetailGrid != null)
             {
-                AppendLine(text, KeyDetailQuerySQL, this.DetailGrid.Recordset.QuerySQL);
-                AppendLine(text, KeyDetailXmlTableName, this.DetailGrid.Recordset.XmlTableName);
+                lines.AddRange(new[] { "Detail.QuerySQL", this.DetailGrid.Recordset.QuerySQL, "Detail.XmlTableName", this.DetailGrid.Recordset.XmlTableName });
             }
-            foreach (GRParameter parameter in this.parameters)
+            lines.AddRange(this.parameters.SelectMany(p => new[] { "Parameter." + p.Name, p.AsString }));
+            StringBuilder text = new StringBuilder();
+            for (int i = 0; i < lines.Count; i += 2)
             {
-                AppendLine(text, KeyParameterPrefix + parameter.Name, parameter.AsString);
+                text.Append(lines[i]).Append('=').Append((lines[i + 1] ?? "").Replace(@"\", @"\\").Replace("\r", @"\r").Replace("\n", @"\n")).Append("\r\n");
             }
             return text.ToString();
         }
@@ -296,39 +188,21 @@ namespace gregn6Lib
         /// <inheritdoc/>
         public bool LoadDataFromXML(string xml)
         {
-            this.ClearData();
-            XElement root;
+            this.Columns.Clear();
+            this.Rows.Clear();
+            this.dataXml = null;
+            List<XElement> records;
             try
             {
-                root = XDocument.Parse(xml ?? "").Root;
+                records = XDocument.Parse(xml ?? "").Root.Elements().ToList();
             }
             catch (XmlException)
             {
                 return false;
             }
-
-            List<Dictionary<string, string>> records = new List<Dictionary<string, string>>();
-            foreach (XElement record in root.Elements())
-            {
-                Dictionary<string, string> fields = new Dictionary<string, string>();
-                foreach (XElement field in record.Elements())
-                {
-                    string name = field.Name.LocalName;
-                    if (!this.DataColumns.Contains(name))
-                    {
-                        this.DataColumns.Add(name);
-                    }
-                    fields[name] = field.Value;
-                }
-                records.Add(fields);
-            }
-            foreach (Dictionary<string, string> fields in records)
-            {
-                string value;
-                this.DataRows.Add(this.DataColumns.Select(c => fields.TryGetValue(c, out value) ? value : "").ToArray());
-            }
-            this.DataXml = xml;
-            this.DataLoaded = true;
+            this.Columns.AddRange(records.SelectMany(r => r.Elements()).Select(f => f.Name.LocalName).Distinct());
+            this.Rows.AddRange(records.Select(r => this.Columns.Select(c => r.Elements().LastOrDefault(f => f.Name.LocalName == c)?.Value ?? "").ToArray()));
+            this.dataXml = xml;
             return true;
         }
 
@@ -339,22 +213,18 @@ namespace gregn6Lib
             {
                 return;
             }
-
             PrintDocument document = this.Printer.Document;
-            document.DocumentName = this.title;
-            int nextRow = 0;
+            document.DocumentName = this.Title;
+            int next = 0;
             PrintPageEventHandler printPage = (sender, e) =>
             {
-                // Mono misplaces text drawn on a printer's Graphics, so each page is drawn on a
-                // bitmap (twice the 96 dpi screen scale) and printed as an image. MarginBounds
-                // is in hundredths of an inch.
-                SizeF page = new SizeF(e.MarginBounds.Width * 0.96f, e.MarginBounds.Height * 0.96f);
-                using (ReportPainter painter = new ReportPainter(this.title, this.DataColumns, this.DataRows))
-                using (Bitmap image = painter.DrawPageImage(page, 0, 2, nextRow, out nextRow))
+                // Mono misplaces text drawn straight on a printer's Graphics, so each page is drawn
+                // on a bitmap (twice the 96 dpi scale; MarginBounds is in 1/100 inch) and printed as an image.
+                using (Bitmap page = ReportOutput.DrawPage(this, e.MarginBounds.Width * 0.96f, e.MarginBounds.Height * 0.96f, 0, 2, ref next))
                 {
-                    e.Graphics.DrawImage(image, e.MarginBounds);
+                    e.Graphics.DrawImage(page, e.MarginBounds);
                 }
-                e.HasMorePages = nextRow < this.DataRows.Count;
+                e.HasMorePages = next < this.Rows.Count;
             };
             document.PrintPage += printPage;
             try
@@ -370,25 +240,14 @@ namespace gregn6Lib
         /// <inheritdoc/>
         public void ExportDirect(GRExportType exportType, string fileName, bool showOptionDialog, bool openFile)
         {
-            if (showOptionDialog)
+            fileName = showOptionDialog ? ReportOutput.AskFileName(fileName, ReportOutput.Extension(exportType)) : fileName;
+            if (fileName != null)
             {
-                fileName = ReportExporter.AskFileName(exportType, fileName);
-                if (fileName == null)
+                ReportOutput.Write(this, exportType, fileName);
+                if (openFile)
                 {
-                    return;
+                    ReportOutput.Open(fileName);
                 }
-            }
-            if (exportType == GRExportType.gretIMG)
-            {
-                ReportExporter.WriteImages(fileName, ReportExporter.ImageTypeOf(fileName), true, this.title, this.DataColumns, this.DataRows);
-            }
-            else
-            {
-                ReportExporter.Write(exportType, fileName, this.title, this.DataColumns, this.DataRows);
-            }
-            if (openFile)
-            {
-                ReportExporter.Open(fileName);
             }
         }
 
@@ -399,132 +258,172 @@ namespace gregn6Lib
             {
                 throw new NotSupportedException("The stand-in prepares image exports only.");
             }
-            this.preparedImageExport = new GRE2IMGOption();
-            this.preparedImageExport.FileName = this.title + ".png";
-            return this.preparedImageExport;
+            return this.imageOption = new GRE2IMGOption { FileName = this.Title + ".png" };
         }
 
         /// <inheritdoc/>
         public void Export(bool showOptionDialog)
         {
-            GRE2IMGOption option = this.preparedImageExport;
-            if (option == null)
+            if (showOptionDialog && this.imageOption.Accepted == null)
             {
-                throw new InvalidOperationException("PrepareExport was not called.");
+                this.imageOption.ShowOptionDlg();
             }
-            if (showOptionDialog && option.DialogAccepted == null)
+            if (this.imageOption.Accepted != false)
             {
-                option.ShowOptionDlg();
+                ReportOutput.Write(this, GRExportType.gretIMG, this.imageOption.FileName);
             }
-            if (option.DialogAccepted == false)
-            {
-                return;
-            }
-            ReportExporter.WriteImages(option.FileName, option.ImageType, option.AllInOne, this.title, this.DataColumns, this.DataRows);
         }
 
         /// <inheritdoc/>
-        public void UnprepareExport()
-        {
-            this.preparedImageExport = null;
-        }
+        public void UnprepareExport() => this.imageOption = null;
 
         /// <inheritdoc/>
-        public void GenerateDocumentFile(string pathName)
+        public void GenerateDocumentFile(string pathName) => File.WriteAllText(pathName, this.SaveToStr() + (this.DataLoaded ? "[Data]\r\n" + this.dataXml + "\r\n" : ""));
+    }
+
+    /// <summary>A report parameter.</summary>
+    public class GRParameter
+    {
+        /// <summary>The parameter's name.</summary>
+        public string Name { get; internal set; }
+
+        /// <summary>The parameter's value (AsString).</summary>
+        public object Value => this.AsString;
+
+        /// <summary>The parameter's value as text.</summary>
+        public string AsString { get; set; } = "";
+    }
+
+    /// <summary>The report's detail grid.</summary>
+    public class GRDetailGrid
+    {
+        /// <summary>Where the detail records come from.</summary>
+        public GRRecordset Recordset { get; } = new GRRecordset();
+    }
+
+    /// <summary>The detail records' source.</summary>
+    public class GRRecordset
+    {
+        /// <summary>SQL that selects the detail records.</summary>
+        public string QuerySQL { get; set; } = "";
+
+        /// <summary>Name of the detail records' element in the data XML.</summary>
+        public string XmlTableName { get; set; } = "";
+    }
+
+    /// <summary>The print settings that the dialogs edit and Print uses.</summary>
+    public class GRPrinter
+    {
+        internal PrintDocument Document { get; } = new PrintDocument();
+
+        /// <summary>Shows the page setup dialog; true on OK.</summary>
+        public bool PageSetupDialog()
         {
-            StringBuilder text = new StringBuilder(this.SaveToStr());
-            if (this.DataLoaded)
+            using (PageSetupDialog dialog = new PageSetupDialog { Document = this.Document })
             {
-                text.AppendLine("[Data]");
-                text.AppendLine(this.DataXml);
+                return dialog.ShowDialog() == DialogResult.OK;
             }
-            File.WriteAllText(pathName, text.ToString(), new UTF8Encoding(false));
         }
 
-        private void ApplyLayoutLine(string key, string value)
-        {
-            if (string.Equals(key, KeyTitle, StringComparison.OrdinalIgnoreCase))
-            {
-                this.title = value;
-            }
-            else if (string.Equals(key, KeyQuerySQL, StringComparison.OrdinalIgnoreCase))
-            {
-                this.querySQL = value;
-            }
-            else if (string.Equals(key, KeyXmlTableName, StringComparison.OrdinalIgnoreCase))
-            {
-                this.xmlTableName = value;
-            }
-            else if (string.Equals(key, KeyDetailQuerySQL, StringComparison.OrdinalIgnoreCase))
-            {
-                this.EnsureDetailGrid().Recordset.QuerySQL = value;
-            }
-            else if (string.Equals(key, KeyDetailXmlTableName, StringComparison.OrdinalIgnoreCase))
-            {
-                this.EnsureDetailGrid().Recordset.XmlTableName = value;
-            }
-            else if (key.StartsWith("Detail.", StringComparison.OrdinalIgnoreCase))
-            {
-                // Any Detail.* line gives the report a detail grid.
-                this.EnsureDetailGrid();
-            }
-            else if (key.StartsWith(KeyParameterPrefix, StringComparison.OrdinalIgnoreCase) && key.Length > KeyParameterPrefix.Length)
-            {
-                this.ParameterByName(key.Substring(KeyParameterPrefix.Length)).AsString = value;
-            }
-            // Other keys are not part of the format and are skipped.
-        }
+        /// <summary>Shows the printer choice dialog; true on OK.</summary>
+        public bool PrinterSetupDialog() => this.PrintDialog();
 
-        private GRDetailGrid EnsureDetailGrid()
+        /// <summary>Shows the print dialog; true on OK.</summary>
+        public bool PrintDialog()
         {
-            if (this.DetailGrid == null)
+            using (PrintDialog dialog = new PrintDialog { Document = this.Document, UseEXDialog = true })
             {
-                this.DetailGrid = new GRDetailGrid();
+                return dialog.ShowDialog() == DialogResult.OK;
             }
-            return this.DetailGrid;
         }
+    }
 
-        private void ClearData()
-        {
-            this.DataColumns.Clear();
-            this.DataRows.Clear();
-            this.DataXml = null;
-            this.DataLoaded = false;
-        }
+    /// <summary>Options of an image export, from PrepareExport(GRExportType.gretIMG).</summary>
+    public interface IGRE2IMGOption
+    {
+        /// <summary>The image file to write.</summary>
+        string FileName { get; set; }
 
-        private static void AppendLine(StringBuilder text, string key, string value)
-        {
-            text.Append(key).Append('=').Append(Escape(value)).Append("\r\n");
-        }
+        /// <summary>The image format.</summary>
+        GRExportImageType ImageType { get; set; }
 
-        private static string Escape(string value)
-        {
-            return value.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
-        }
+        /// <summary>Whether to write one image; the stand-in always does.</summary>
+        bool AllInOne { get; set; }
 
-        private static string Unescape(string value)
+        /// <summary>Lets the user choose FileName; true on OK (on Cancel Export writes nothing).</summary>
+        bool ShowOptionDlg();
+    }
+
+    internal class GRE2IMGOption : IGRE2IMGOption
+    {
+        public string FileName { get; set; }
+
+        public GRExportImageType ImageType { get; set; } = GRExportImageType.greitPNG;
+
+        public bool AllInOne { get; set; } = true;
+
+        // The answer of ShowOptionDlg; null when not shown.
+        internal bool? Accepted { get; private set; }
+
+        public bool ShowOptionDlg()
         {
-            if (value.IndexOf('\\') < 0)
-            {
-                return value;
-            }
-            StringBuilder text = new StringBuilder(value.Length);
-            for (int i = 0; i < value.Length; i++)
-            {
-                char c = value[i];
-                if (c == '\\' && i + 1 < value.Length)
-                {
-                    char next = value[i + 1];
-                    if (next == 'n' || next == 'r' || next == '\\')
-                    {
-                        text.Append(next == 'n' ? '\n' : next == 'r' ? '\r' : '\\');
-                        i++;
-                        continue;
-                    }
-                }
-                text.Append(c);
-            }
-            return text.ToString();
+            string fileName = ReportOutput.AskFileName(this.FileName, Path.GetExtension(this.FileName));
+            this.FileName = fileName ?? this.FileName;
+            return (this.Accepted = fileName != null).Value;
         }
+    }
+
+    /// <summary>Controls of the viewer's toolbar.</summary>
+    public enum GRToolControlType
+    {
+        /// <summary>Print, with the print dialog.</summary>
+        grtctPrint = 1,
+
+        /// <summary>Page setup dialog.</summary>
+        grtctPageSetup = 2,
+
+        /// <summary>Export menu.</summary>
+        grtctExport = 3,
+
+        /// <summary>Show the report again.</summary>
+        grtctRefresh = 10,
+
+        /// <summary>Text box and button selecting the first cell containing the text.</summary>
+        grtctFind = 11,
+
+        /// <summary>Close button; raises CloseButtonClick.</summary>
+        grtctClose = 12
+    }
+
+    /// <summary>File types of ExportDirect and PrepareExport.</summary>
+    public enum GRExportType
+    {
+        /// <summary>Excel file (an HTML table, which Excel opens).</summary>
+        gretXLS = 1,
+
+        /// <summary>Rich text file.</summary>
+        gretRTF = 2,
+
+        /// <summary>PDF file.</summary>
+        gretPDF = 3,
+
+        /// <summary>HTML file.</summary>
+        gretHTM = 4,
+
+        /// <summary>Comma-separated values.</summary>
+        gretCSV = 5,
+
+        /// <summary>Tab-separated text.</summary>
+        gretTXT = 6,
+
+        /// <summary>Image file.</summary>
+        gretIMG = 7
+    }
+
+    /// <summary>Image formats of an image export; the stand-in writes PNG.</summary>
+    public enum GRExportImageType
+    {
+        /// <summary>PNG image.</summary>
+        greitPNG = 2
     }
 }
