@@ -78,9 +78,14 @@ namespace gregn6Lib
         void GenerateDocumentFile(string pathName);
     }
 
+    /// <summary>Handler of RuntimeError: the error's number and text.</summary>
+    public delegate void _IGridppReportEvents_RuntimeErrorEventHandler(int ErrorID, string ErrorMsg);
+
     /// <summary>The report type that the viewer and the designer hold.</summary>
     public interface GridppReport : IGridppReport
     {
+        /// <summary>Raised when data cannot be loaded.</summary>
+        event _IGridppReportEvents_RuntimeErrorEventHandler RuntimeError;
     }
 
     /// <summary>The report object.</summary>
@@ -186,6 +191,9 @@ namespace gregn6Lib
         }
 
         /// <inheritdoc/>
+        public event _IGridppReportEvents_RuntimeErrorEventHandler RuntimeError;
+
+        /// <inheritdoc/>
         public bool LoadDataFromXML(string xml)
         {
             this.Columns.Clear();
@@ -196,8 +204,9 @@ namespace gregn6Lib
             {
                 records = XDocument.Parse(xml ?? "").Root.Elements().ToList();
             }
-            catch (XmlException)
+            catch (XmlException e)
             {
+                this.RuntimeError?.Invoke(1, e.Message);
                 return false;
             }
             this.Columns.AddRange(records.SelectMany(r => r.Elements()).Select(f => f.Name.LocalName).Distinct());

@@ -26,6 +26,7 @@ namespace CNISClient.Forms.Report.Gridpp
         public GridppReportPreviewForm()
         {
             InitializeComponent();
+            axGRPrintViewer1.Report.RuntimeError += Report_RuntimeError;
         }
 
         /// <summary>
