@@ -186,7 +186,7 @@ namespace CNISClient.Forms.Report.Common
                                 locationPage = i;
                             }
                             //搜索键值对
-                            MatchCollection matchs = Regex.Matches(text, "PK_(\\w+)_PK");
+                            MatchCollection matchs = Regex.Matches(text, "PK_(\\w+?)_PK");
                             foreach (Match match in matchs)
                             {
                                 if (!primaryKeysOfPage.ContainsKey(i + 1))
