@@ -12,7 +12,7 @@ namespace CNISClient.Services
     /// </summary>
     public class AppService
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof(SysService));
+        private static readonly ILog log = LogManager.GetLogger(typeof(AppService));
         private IWebSocketConnection socket; //用于向Application发送socket消息
         public AppService(IWebSocketConnection socket)
         {

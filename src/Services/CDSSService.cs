@@ -13,7 +13,7 @@ namespace CNISClient.Services
     /// </summary>
     public class CDSSService
     {
-        private static readonly ILog log = LogManager.GetLogger(typeof(CAService));
+        private static readonly ILog log = LogManager.GetLogger(typeof(CDSSService));
         private CDSSDevice cdssDevice;
         private IWebSocketConnection socket; //用于向Application发送socket消息
         public CDSSService(IWebSocketConnection socket, CDSSDevice cdssDevice)

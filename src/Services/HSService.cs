@@ -126,10 +126,12 @@ namespace CNISClient.Services
                     if (hsDevice.IsSupportHandSignPreview())
                     {
                         var p = hsDevice.GetHandSignScreenPos();
-                        CNISClient.Forms.CA.HandSignViewerForm frm = new CNISClient.Forms.CA.HandSignViewerForm(this.hsDevice, p, data, signerName, signerIdType, signerIdNo, reportUrl, dataUrl, reportType);
-                        frm.ShowDialog();
-                        //推送返回数据
-                        if (frm.SignResult != null) result["data"] = JObject.FromObject(frm.SignResult);
+                        using (CNISClient.Forms.CA.HandSignViewerForm frm = new CNISClient.Forms.CA.HandSignViewerForm(this.hsDevice, p, data, signerName, signerIdType, signerIdNo, reportUrl, dataUrl, reportType))
+                        {
+                            frm.ShowDialog();
+                            //推送返回数据
+                            if (frm.SignResult != null) result["data"] = JObject.FromObject(frm.SignResult);
+                        }
                     }
                     else
                     {

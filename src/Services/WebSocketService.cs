@@ -29,7 +29,7 @@ namespace CNISClient.Services
         CNISClient.HS.HSInterface.Device.HSDevice hsDevice = null;
         CNISClient.CDSS.CDSSInterface.Device.CDSSDevice cdssDevice = null;
         string serverCertPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.p12");
-        string serverCertPass = "<server-cert-password>";
+        string serverCertPass = System.Configuration.ConfigurationManager.AppSettings["ServerCertPassword"];
         string caCertPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExampleRootCA.cer");
         string intermediateCaCertPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExampleIntermediateCA.p12");
         string caCertCN = "ExampleRootCA";
@@ -79,7 +79,7 @@ namespace CNISClient.Services
                 certificate = new X509Certificate2(serverCertPath, serverCertPass);
             }
 
-            log.InfoFormat("准备启动WS服务：{0}", "wss://0.0.0.0:33444");
+            log.InfoFormat("准备启动WS服务：{0}", "wss://127.0.0.1:33444");
 
             readConfFromDisk();
 
@@ -107,8 +107,8 @@ namespace CNISClient.Services
             FleckLog.Level = LogLevel.Warn;
             // 所有已连接的器户端
             var allSockets = new List<IWebSocketConnection>();
-            // 启动WS服务
-            server = new WebSocketServer(string.Format("wss://0.0.0.0:33444"), false);
+            // 启动WS服务，只在本机回环地址上监听（服务端证书也只签给127.0.0.1和localhost）
+            server = new WebSocketServer(string.Format("wss://127.0.0.1:33444"), false);
             server.RestartAfterListenError = true;
             server.Certificate = certificate;
             server.Start(socket =>
@@ -117,13 +117,13 @@ namespace CNISClient.Services
                 socket.OnOpen = () =>
                 {
                     Console.WriteLine("Open!");
-                    allSockets.Add(socket);
+                    lock (allSockets) allSockets.Add(socket);
                 };
                 // 连接关闭回调
                 socket.OnClose = () =>
                 {
                     Console.WriteLine("Close!");
-                    allSockets.Remove(socket);
+                    lock (allSockets) allSockets.Remove(socket);
                 };
                 // 接收到消息回调
                 socket.OnMessage = e =>
@@ -250,7 +250,7 @@ namespace CNISClient.Services
                                         {
                                             assemblyName = (string)Config["CDSSDevice.assemblyName"];
                                             fullClassName = (string)Config["CDSSDevice.fullClassName"];
-                                            initParam = (string)Config["CDSSDevice.initParam"];
+                                            initParam = Config["CDSSDevice.initParam"]?.ToString();
                                         }
                                         if (log.IsDebugEnabled)
                                         {
@@ -296,7 +296,7 @@ namespace CNISClient.Services
                     catch (Exception e0)
                     {
                         log.ErrorFormat("处理WS信息失败: {0}\n{1}", e0.Message, e0.StackTrace);
-                        syncCtx.Send(state =>
+                        syncCtx.Post(state =>
                         {
                             System.Windows.Forms.MessageBox.Show(e0.Message, "错误提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                         }, null);

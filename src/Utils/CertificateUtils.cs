@@ -35,12 +35,12 @@ namespace CNISClient.Utils
             // Must equal the alias of the key entry in the .p12. Otherwise GetCertificate/GetKey
             // return null and the property reads below throw.
             string caAlias = "founder_intermediate_ca";
-            char[] caPassword = "<CA_P12_PASSWORD>".ToCharArray();
+            char[] caPassword = System.Configuration.ConfigurationManager.AppSettings["CACertPassword"].ToCharArray();
             // A missing file makes File.OpenRead throw FileNotFoundException; nothing here catches
             // it.
             var caCertPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FounderIntermediateCA.p12");
             var subjectName = "cnis.tsd.example";//之前使用的主机无法连通
-            var clientPassword = "<server-cert-password>";
+            var clientPassword = System.Configuration.ConfigurationManager.AppSettings["ServerCertPassword"];
             // Validity starts one day back, so clocks slightly behind still accept it. Issued now:
             // valid from yesterday to 365 days ahead, a 366-day span.
             var days = 365;

@@ -3,7 +3,9 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
@@ -43,6 +45,13 @@ namespace CNISClient.Tests
             {
                 listener.Stop();
             }
+        }
+
+        [Fact]
+        public void Server_listens_on_the_loopback_address_only()
+        {
+            var listeners = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Where(e => e.Port == 33444).ToList();
+            Assert.Equal(new[] { IPAddress.Loopback }, listeners.Select(e => e.Address).Distinct());
         }
 
         [Fact]

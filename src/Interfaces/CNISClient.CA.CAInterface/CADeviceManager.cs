@@ -20,7 +20,9 @@ namespace CNISClient.CA.CAInterface.Device
             string name = assemblyName + "/" + fullClassName;
             if (device == null || name != deviceName)
             {
-                CADevice newDevice = (CADevice)Activator.CreateInstance(Assembly.Load(assemblyName).GetType(fullClassName, true));
+                // 类库按名称从程序目录加载；只实例化CA设备类，配置给出的其它类不会被创建
+                Type type = Assembly.Load(assemblyName).GetType(fullClassName, true);
+                CADevice newDevice = typeof(CADevice).IsAssignableFrom(type) ? (CADevice)Activator.CreateInstance(type) : throw new InvalidCastException(fullClassName + " 不是CA设备类");
                 newDevice.Init(initParam);
                 if (device != null)
                 {

@@ -20,7 +20,9 @@ namespace CNISClient.CDSS.CDSSInterface.Device
             string name = assemblyName + "/" + fullClassName;
             if (device == null || name != deviceName)
             {
-                CDSSDevice newDevice = (CDSSDevice)Activator.CreateInstance(Assembly.Load(assemblyName).GetType(fullClassName, true));
+                // 类库按名称从程序目录加载；只实例化临床决策支持设备类，配置给出的其它类不会被创建
+                Type type = Assembly.Load(assemblyName).GetType(fullClassName, true);
+                CDSSDevice newDevice = typeof(CDSSDevice).IsAssignableFrom(type) ? (CDSSDevice)Activator.CreateInstance(type) : throw new InvalidCastException(fullClassName + " 不是临床决策支持设备类");
                 newDevice.Init(initParam);
                 if (device != null)
                 {

@@ -20,7 +20,9 @@ namespace CNISClient.HS.HSInterface.Device
             string name = assemblyName + "/" + fullClassName;
             if (device == null || name != deviceName)
             {
-                HSDevice newDevice = (HSDevice)Activator.CreateInstance(Assembly.Load(assemblyName).GetType(fullClassName, true));
+                // 类库按名称从程序目录加载；只实例化手签设备类，配置给出的其它类不会被创建
+                Type type = Assembly.Load(assemblyName).GetType(fullClassName, true);
+                HSDevice newDevice = typeof(HSDevice).IsAssignableFrom(type) ? (HSDevice)Activator.CreateInstance(type) : throw new InvalidCastException(fullClassName + " 不是手签设备类");
                 newDevice.Init(initParam);
                 if (device != null)
                 {
