@@ -22,11 +22,14 @@ namespace CNISClient.Controls {
 
         /// <summary>
         /// base.Text holds the hint while it is shown, so this returns empty then and callers never
-        /// read the hint as input.
+        /// read the hint as input. Setting any text but the hint itself ends the hint, as typing does.
         /// </summary>
         public new string Text {
             get { return _isPlaceHolder ? string.Empty : base.Text; }
-            set { base.Text = value; }
+            set {
+                if (value != PlaceHolderText) { RemovePlaceHolder(); }
+                base.Text = value;
+            }
         }
 
         public PlaceHolderTextBox() {

@@ -1,8 +1,13 @@
+using CNISClient.Forms.Loading;
 using CNISClient.Forms.Report.Gridpp;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -95,6 +100,47 @@ namespace CNISClient.Tests
                 fixture.OnUi(() => { ((Axgrdes6Lib.AxGRDesigner)designer).Dirty = false; form.Close(); return null; });
                 Assert.True((bool)client.Receive("Design")["data"]);
             }
+        }
+
+        [Fact]
+        public void Design_query_items_hold_the_master_and_the_detail_query_with_whole_parameter_names()
+        {
+            var report = new gregn6Lib.GridppReportClass();
+            report.LoadFromStr("QuerySQL=select count(*) N from patient where Ward = :WARD\nDetail.QuerySQL=select Name from patient where Ward = :WARD and Bed = :WARD_BED\nParameter.WARD=W1\nParameter.WARD_BED=02");
+            var items = (List<ReportQueryItem>)fixture.OnUi(() =>
+            {
+                using (var form = new GridppReportDesignForm("r2", "Patients", null, 6))
+                {
+                    return typeof(GridppReportDesignForm).GetMethod("BuildFromSelfSQL", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(gregn6Lib.GridppReport) }, null).Invoke(form, new object[] { report });
+                }
+            });
+            Assert.Equal(new[] { "Master", "Detail" }, items.Select(i => i.recordsetName));
+            Assert.Equal("select count(*) N from patient where Ward = 'W1'", items[0].querySQL);
+            Assert.Equal("select Name from patient where Ward = 'W1' and Bed = '02'", items[1].querySQL);
+        }
+
+        [Fact]
+        public void Loading_notice_closes_on_a_Hide_right_after_Show_and_opens_again_after_the_user_closed_it()
+        {
+            var helper = typeof(LoadingForm).Assembly.GetType("CNISClient.Forms.Loading.LoadingHelper");
+            Action<string> call = name => helper.GetMethod(name, Type.EmptyTypes).Invoke(null, null);
+            Func<object> open = () => fixture.OnUi(() => Application.OpenForms.OfType<LoadingForm>().Count());
+            Func<LoadingForm> current = () => (LoadingForm)helper.GetField("loadingForm", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+            call("Show");
+            call("Show");
+            call("Hide");
+            Thread.Sleep(1000);
+            Assert.Equal(0, open());
+
+            call("Show");
+            var form = current();
+            form.Invoke(new Action(form.Close));
+            fixture.WaitUntil(() => current() == null, 10);
+            call("Show");
+            Assert.Equal(1, open());
+            call("Hide");
+            Assert.Null(current());
         }
     }
 }

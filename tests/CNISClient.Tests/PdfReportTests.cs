@@ -1,7 +1,9 @@
+using CNISClient.Controls;
 using CNISClient.Forms.Report.Common;
 using Newtonsoft.Json.Linq;
 using PdfiumViewer;
 using System;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -41,15 +43,19 @@ namespace CNISClient.Tests
                 string outDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
                 Directory.CreateDirectory(outDir);
                 var before = Directory.GetFiles(outDir).ToDictionary(f => f, f => File.GetLastWriteTime(f));
+                Duplex duplex = Duplex.Default;
+                form.OnPrintBegin += (s, e) => duplex = ((PrintDocument)s).PrinterSettings.Duplex;
                 fixture.OnUi(() =>
                 {
                     ((RadioButton)ClientFixture.Field(form, "rdAppointPage")).Checked = true;
-                    var pages = (TextBox)ClientFixture.Field(form, "txtAppointPage");
-                    ClientFixture.Invoke(pages, "RemovePlaceHolder");
+                    ((ComboBox)ClientFixture.Field(form, "cmbDuplex")).SelectedIndex = 1;
+                    var pages = (PlaceHolderTextBox)ClientFixture.Field(form, "txtAppointPage");
                     pages.Text = "1,3";
+                    Assert.Equal("1,3", pages.Text);
                     ClientFixture.Invoke(form, "btnPrint_Click", form, EventArgs.Empty);
                     return null;
                 });
+                Assert.Equal(Duplex.Horizontal, duplex);
 
                 var printEnd = client.Receive("PrintEnd");
                 Assert.Equal(new[] { "1", "3" }, ((JObject)printEnd["data"]).Properties().Select(p => p.Name));

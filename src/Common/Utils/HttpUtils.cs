@@ -49,7 +49,7 @@ namespace CNISClient.Common.Utils {
         public static string GetForString(string url, string query = null, string contentType = "application/json", string encoding = "UTF-8") {
             //自动拼接?
             if (!string.IsNullOrWhiteSpace(query)) {
-                if (!url.Contains("?")) { url += "?"; }
+                url += url.Contains("?") ? "&" : "?";
                 url += query;
             }
             string result = null;
@@ -72,7 +72,7 @@ namespace CNISClient.Common.Utils {
         public static Stream GetForStream(string url, string query = null, string contentType = "application/json", string encoding = "UTF-8") {
             //自动拼接?
             if (!string.IsNullOrWhiteSpace(query)) {
-                if (!url.Contains("?")) { url += "?"; }
+                url += url.Contains("?") ? "&" : "?";
                 url += query;
             }
             // The caller owns the returned stream and must dispose it.
@@ -133,8 +133,8 @@ namespace CNISClient.Common.Utils {
                 #region KISS赋值--HttpWebRequest特有
                 HttpWebRequest httpReqTmp = httpReq as HttpWebRequest;
                 httpReqTmp.Method = method;
-                // For example, "application/json" with "UTF-8" gives "application/json;UTF-8".
-                httpReqTmp.ContentType = string.Format("{0};{1}", contentType, encoding);
+                // For example, "application/json" with "UTF-8" gives "application/json;charset=UTF-8".
+                httpReqTmp.ContentType = string.Format("{0};charset={1}", contentType, encoding);
                 // 600000 ms is 10 minutes, for both the response wait and the stream reads and
                 // writes.
                 httpReqTmp.ReadWriteTimeout = 600000;
@@ -162,15 +162,15 @@ namespace CNISClient.Common.Utils {
                         IDictionary dataMap = (IDictionary)data;
                         StringBuilder dataStr = new StringBuilder();
                         bool isFirst = true;
-                        // Keys are cast to string, so a non-string key throws. Nothing is
-                        // URL-encoded. For example, {a:1, b:2} gives "a=1&b=2", and an empty
+                        // Keys are cast to string, so a non-string key throws. Keys and values are
+                        // URL-encoded. For example, {a:1, b:"x&y"} gives "a=1&b=x%26y", and an empty
                         // dictionary sends an empty body.
                         foreach (string key in dataMap.Keys) {
                             if (isFirst) {
-                                dataStr.Append(string.Format("{0}={1}", key, dataMap[key]));
+                                dataStr.Append(string.Format("{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(Convert.ToString(dataMap[key]))));
                                 isFirst = false;
                             } else {
-                                dataStr.Append(string.Format("&{0}={1}", key, dataMap[key]));
+                                dataStr.Append(string.Format("&{0}={1}", WebUtility.UrlEncode(key), WebUtility.UrlEncode(Convert.ToString(dataMap[key]))));
                             }
                         }
                         using (StreamWriter sw = new StreamWriter(httpReqTmp.GetRequestStream())) {

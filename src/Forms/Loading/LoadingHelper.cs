@@ -11,17 +11,24 @@ namespace CNISClient.Forms.Loading {
 
         static LoadingForm loadingForm = null;
 
+        // Set once the splash is shown, so that its window exists and Invoke works on it.
+        static readonly AutoResetEvent formShown = new AutoResetEvent(false);
+
         LoadingHelper() { }
 
         public static void Show() {
             Show(null);
         }
         public static void Show(string text) {
-            if (loadingForm != null) { return; }
-            Thread t = new Thread(() => ShowForm(text)) { IsBackground = true };
-            // Windows Forms windows need an STA thread.
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
+            lock (syncLock) {
+                if (loadingForm != null) { return; }
+                Thread t = new Thread(() => ShowForm(text)) { IsBackground = true };
+                // Windows Forms windows need an STA thread.
+                t.SetApartmentState(ApartmentState.STA);
+                t.Start();
+                // Returns once the splash is shown, so a Hide right after finds it.
+                formShown.WaitOne();
+            }
         }
 
         private delegate void CloseDelegate();
@@ -32,12 +39,17 @@ namespace CNISClient.Forms.Loading {
                 loadingForm = null;
             }
             //LoadingForm initian UI must be in UI thread
-            loadingForm = new LoadingForm(text);
+            LoadingForm form = loadingForm = new LoadingForm(text);
             loadingForm.TopMost = true;
+            loadingForm.Shown += (sender, e) => formShown.Set();
             // Application.Run runs this thread's message loop until the form closes; unlike
             // ShowDialog, it leaves the other threads' windows enabled under Mono. IsBackground
             // lets the process exit without waiting for it.
             System.Windows.Forms.Application.Run(loadingForm);
+            // The user may have closed the splash itself; a later Show then opens a new one.
+            lock (syncLock) {
+                if (loadingForm == form) { loadingForm = null; }
+            }
         }
 
 

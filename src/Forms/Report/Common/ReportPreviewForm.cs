@@ -140,15 +140,13 @@ namespace CNISClient.Forms.Report.Common
                         //下载文件
                         tempPdfFile = System.IO.Path.GetTempFileName();
                         log.Info("下载的PDF临时文件为：" + tempPdfFile);
-                        Stream inputStream = HttpUtils.GetForStream( pdfPath, null, "application/json", "UTF-8" );
                         // GetTempFileName has already created an empty file, and FileMode.Create
-                        // overwrites it.
-                        FileStream outputStream = new FileStream( tempPdfFile, FileMode.Create );
-                        inputStream.CopyTo( outputStream );
-                        inputStream.Flush();
-                        inputStream.Close();
-                        outputStream.Flush();
-                        outputStream.Close();
+                        // overwrites it. Both streams are closed even when the copy fails.
+                        using ( Stream inputStream = HttpUtils.GetForStream( pdfPath, null, "application/json", "UTF-8" ) )
+                        using ( FileStream outputStream = new FileStream( tempPdfFile, FileMode.Create ) )
+                        {
+                            inputStream.CopyTo( outputStream );
+                        }
                     }
                     else
                     {
@@ -172,18 +170,19 @@ namespace CNISClient.Forms.Report.Common
                             locationPage = 0;
                         }
                         //搜索PDF
+                        bool keywordFound = false;
                         for (int i = 0; i < document.PageCount; i++)
                         {
                             string text = document.GetPdfText(i);
                             // Line breaks are removed so that a keyword or key split across lines
                             // in the extracted text still matches.
                             text = text == null ? "" : text.Replace("\r\n", "");
-                            // The keyword search only runs while locationPage is still 0. That
-                            // holds at the start because the page number is read only when no
-                            // keyword is given.
-                            if (locationPage == 0 && !string.IsNullOrWhiteSpace(locationKeyword) && text.Contains(locationKeyword))
+                            // The first page that holds the keyword is the one shown, even when it is
+                            // page one. The page number is read only when no keyword is given.
+                            if (!keywordFound && !string.IsNullOrWhiteSpace(locationKeyword) && text.Contains(locationKeyword))
                             {
                                 locationPage = i;
+                                keywordFound = true;
                             }
                             //搜索键值对
                             MatchCollection matchs = Regex.Matches(text, "PK_(\\w+?)_PK");
@@ -225,9 +224,10 @@ namespace CNISClient.Forms.Report.Common
                 }
 
                 // The form may have been closed while the file was loading; in that case the
-                // document is never handed to the UI.
+                // document is never handed to the UI and is disposed here.
                 if (IsDisposed)
                 {
+                    if (document != null) document.Dispose();
                     return;
                 }
 
@@ -471,7 +471,6 @@ namespace CNISClient.Forms.Report.Common
                 {
                     pd.PrinterSettings.Duplex = Duplex.Horizontal;
                 }
-                pd.PrinterSettings.Duplex = Duplex.Simplex;
                 // With the origin at the margins, the margins set in Pd_QueryPageSettings shift
                 // the printed content.
                 pd.OriginAtMargins = true; //设置打印位置是否从页边距处开始
@@ -881,7 +880,7 @@ namespace CNISClient.Forms.Report.Common
             // The pattern allows digits, optional "-n" ranges and commas, such as "1,2,3-5,8", and
             // also an empty field. Text that fails goes back to the value saved on entering the
             // field.
-            if ( !Regex.IsMatch( pageRange, @"^(\d*(-\d+)?,?)+$" ) )
+            if ( !Regex.IsMatch( pageRange, @"^(?>\d*(-\d+)?,?)+$" ) )
             {
                 MessageBox.Show( "请输入正确的页码范围，如1,2,3-5,8", "提示" );
                 txtAppointPage.Text = oldPageRange;

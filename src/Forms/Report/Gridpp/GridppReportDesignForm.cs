@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace CNISClient.Forms.Report.Gridpp
@@ -255,7 +256,8 @@ namespace CNISClient.Forms.Report.Gridpp
                         recordsetName = xmlTableName_master
                     });
                 }
-                else if (is_query_detail)
+                // 明细查询
+                if (is_query_detail)
                 {
                     queryItems.Add(new ReportQueryItem
                     {
@@ -295,7 +297,8 @@ namespace CNISClient.Forms.Report.Gridpp
         {
             foreach (KeyValuePair<String, String> entry in param)
             {
-                querySQL = querySQL.Replace(":" + entry.Key, "'" + (entry.Value ?? "").Replace("'", "''") + "'");
+                // 参数名后不能再跟字母、数字或下划线，:WARD 不会替换 :WARD_NO 的开头
+                querySQL = Regex.Replace(querySQL, ":" + Regex.Escape(entry.Key) + @"(?!\w)", m => "'" + (entry.Value ?? "").Replace("'", "''") + "'");
             }
             return querySQL;
         }

@@ -152,7 +152,7 @@ namespace CNISClient.Forms.Report.Gridpp
             // rTF文件ToolStripMenuItem
             // 
             this.rTF文件ToolStripMenuItem.Name = "rTF文件ToolStripMenuItem";
-            this.rTF文件ToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.P)));
+            this.rTF文件ToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.R)));
             this.rTF文件ToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
             this.rTF文件ToolStripMenuItem.Text = "RTF文件";
             this.rTF文件ToolStripMenuItem.Click += new System.EventHandler(this.rTF文件ToolStripMenuItem_Click);

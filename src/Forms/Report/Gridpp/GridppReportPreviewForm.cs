@@ -308,6 +308,7 @@ namespace CNISClient.Forms.Report.Gridpp
             // If the report already has its data, no fetch is made and the preview starts at once.
             if (!axGRPrintViewer1.Report.DataLoaded)
             {
+                String tag = null;
                 try
                 {
                     // The menu is disabled until loading succeeds, so print and export cannot run
@@ -316,7 +317,7 @@ namespace CNISClient.Forms.Report.Gridpp
                     // The report parameter named by PARAM_REPORT_URL holds a JSON object with
                     // "reportUrl" and "dataUrl". If the text is not valid JSON, Parse throws and
                     // the catch below shows an error in place of the loading notice.
-                    String tag = ((IGridppReport)axGRPrintViewer1.Report).ParameterByName(PARAM_REPORT_URL).AsString;
+                    tag = ((IGridppReport)axGRPrintViewer1.Report).ParameterByName(PARAM_REPORT_URL).AsString;
                     JObject tagJson = JObject.Parse(tag);
                     // Both downloads run on a pool thread so the window stays responsive while the
                     // loading notice is shown. Results come back to the UI thread through
@@ -363,8 +364,7 @@ namespace CNISClient.Forms.Report.Gridpp
                 }
                 catch (Exception ex)
                 {
-                    String reportUrl = axGRPrintViewer1.Report.ParameterByName(PARAM_REPORT_URL).AsString;
-                    log.ErrorFormat("解析报表数据发生异常, Tag={0}", reportUrl);
+                    log.ErrorFormat("解析报表数据发生异常, Tag={0}", tag);
                     log.Error(ex);
                     this.lblMsg.Text = "解析报表数据发生异常";
                 }
