@@ -104,7 +104,7 @@ namespace CNISClient
             Process[] processes = Process.GetProcessesByName(currentProcess.ProcessName);
             foreach (Process process in processes)
             {
-                if ((process.Id != currentProcess.Id) && ((Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)))
+                if (process.Id != currentProcess.Id && Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)
                 {
                     return process;
                 }

@@ -78,7 +78,7 @@ namespace CNISClient.Services
                 }
                 else if (param["recordData"] is JObject)
                 {
-                    recordDataArr.Add(((JObject)param["recordData"]));
+                    recordDataArr.Add(param["recordData"]);
                 }
             }
 

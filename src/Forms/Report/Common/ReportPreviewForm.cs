@@ -764,15 +764,15 @@ namespace CNISClient.Forms.Report.Common
             customPaperSize.RawKind = (int)PaperKind.Custom;
             dataSource.Add( customPaperSize );
             //构建打印机支持的页面大小
-            foreach ( var p in pd.PrinterSettings.PaperSizes )
+            foreach ( PaperSize p in pd.PrinterSettings.PaperSizes )
             {
-                dataSource.Add( (PaperSize)p );
-                if ( ( (PaperSize)p ).Kind == kind )
+                dataSource.Add( p );
+                if ( p.Kind == kind )
                 {
                     // A printer paper with the same kind is chosen. A Custom one is chosen only if
                     // its width and height also match. If several papers match, the last one wins;
                     // if none match, index 0 (the custom entry) stays selected.
-                    if ( ( (PaperSize)p ).Kind != PaperKind.Custom || (int)( (PaperSize)p ).Kind == (int)PaperKind.Custom && ( (PaperSize)p ).Width == width && ( (PaperSize)p ).Height == height )
+                    if ( p.Kind != PaperKind.Custom || p.Kind == PaperKind.Custom && p.Width == width && p.Height == height )
                     {
                         index = curIndex + 1;
                     }

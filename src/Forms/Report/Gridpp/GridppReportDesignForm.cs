@@ -100,7 +100,7 @@ namespace CNISClient.Forms.Report.Gridpp
         {
             //接管数据请求的行为
             this.axGRDesigner1.DefaultAction = false;
-            LoadReportData((gregn6Lib.GridppReport)e.report, new LoadReportDataCallback((report, loaded, data) => {
+            LoadReportData(e.report, new LoadReportDataCallback((report, loaded, data) => {
                 if (loaded)
                 {
                     // 将查询到的数据加载到报表中
@@ -120,7 +120,7 @@ namespace CNISClient.Forms.Report.Gridpp
             {
                 this.axGRDesigner1.DefaultAction = false;
                 // 预览操作
-                gregn6Lib.GridppReport tempReport = (gregn6Lib.GridppReport)((AxGRDesigner)sender).Report;
+                gregn6Lib.GridppReport tempReport = ((AxGRDesigner)sender).Report;
                 if (String.IsNullOrWhiteSpace(tempReport.DetailGrid.Recordset.QuerySQL))
                 {
                     MessageBox.Show("明细网格没有定义定义QuerySQL", "提示");

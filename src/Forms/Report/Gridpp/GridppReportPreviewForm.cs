@@ -152,7 +152,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 打印PToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).Print(true);
+            axGRPrintViewer1.Report.Print(true);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 直接打印ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).Print(false);
+            axGRPrintViewer1.Report.Print(false);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 页面设置SToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).Printer.PageSetupDialog();
+            axGRPrintViewer1.Report.Printer.PageSetupDialog();
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 打印机设置ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).Printer.PrinterSetupDialog();
+            axGRPrintViewer1.Report.Printer.PrinterSetupDialog();
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 打印设置ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).Printer.PrintDialog();
+            axGRPrintViewer1.Report.Printer.PrintDialog();
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void excel文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretXLS, ((IGridppReport)axGRPrintViewer1.Report).Title + ".xls", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretXLS, axGRPrintViewer1.Report.Title + ".xls", true, true);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void rTF文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretRTF, ((IGridppReport)axGRPrintViewer1.Report).Title + ".rtf", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretRTF, axGRPrintViewer1.Report.Title + ".rtf", true, true);
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void pDF文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretPDF, ((IGridppReport)axGRPrintViewer1.Report).Title + ".pdf", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretPDF, axGRPrintViewer1.Report.Title + ".pdf", true, true);
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void hTML文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretHTM, ((IGridppReport)axGRPrintViewer1.Report).Title + ".htm", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretHTM, axGRPrintViewer1.Report.Title + ".htm", true, true);
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void wenToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretCSV, ((IGridppReport)axGRPrintViewer1.Report).Title + ".csv", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretCSV, axGRPrintViewer1.Report.Title + ".csv", true, true);
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// <param name="e"></param>
         private void 文本文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ((IGridppReport)axGRPrintViewer1.Report).ExportDirect(GRExportType.gretTXT, ((IGridppReport)axGRPrintViewer1.Report).Title + ".txt", true, true);
+            axGRPrintViewer1.Report.ExportDirect(GRExportType.gretTXT, axGRPrintViewer1.Report.Title + ".txt", true, true);
         }
 
         /// <summary>
@@ -264,15 +264,15 @@ namespace CNISClient.Forms.Report.Gridpp
         {
             // PrepareExport and UnprepareExport form a pair around Export. The options set here
             // are defaults that the user can change in the dialog.
-            IGRE2IMGOption imgOption = (IGRE2IMGOption)((IGridppReport)axGRPrintViewer1.Report).PrepareExport(GRExportType.gretIMG);
-            imgOption.FileName = ((IGridppReport)axGRPrintViewer1.Report).Title + ".png";
+            IGRE2IMGOption imgOption = (IGRE2IMGOption)axGRPrintViewer1.Report.PrepareExport(GRExportType.gretIMG);
+            imgOption.FileName = axGRPrintViewer1.Report.Title + ".png";
             imgOption.ImageType = GRExportImageType.greitPNG;
             // All pages are written into a single image.
             imgOption.AllInOne = true;
             imgOption.ShowOptionDlg();
 
-            ((IGridppReport)axGRPrintViewer1.Report).Export(true);
-            ((IGridppReport)axGRPrintViewer1.Report).UnprepareExport();
+            axGRPrintViewer1.Report.Export(true);
+            axGRPrintViewer1.Report.UnprepareExport();
         }
 
         /// <summary>
@@ -283,10 +283,10 @@ namespace CNISClient.Forms.Report.Gridpp
         private void 报表文档GRDToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // The suggested file name comes from the report title.
-            saveFileDialog1.FileName = ((IGridppReport)axGRPrintViewer1.Report).Title + ".grd";
+            saveFileDialog1.FileName = axGRPrintViewer1.Report.Title + ".grd";
             if (saveFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                ((IGridppReport)axGRPrintViewer1.Report).GenerateDocumentFile(saveFileDialog1.FileName);
+                axGRPrintViewer1.Report.GenerateDocumentFile(saveFileDialog1.FileName);
             }
         }
 
@@ -317,7 +317,7 @@ namespace CNISClient.Forms.Report.Gridpp
                     // The report parameter named by PARAM_REPORT_URL holds a JSON object with
                     // "reportUrl" and "dataUrl". If the text is not valid JSON, Parse throws and
                     // the catch below shows an error in place of the loading notice.
-                    tag = ((IGridppReport)axGRPrintViewer1.Report).ParameterByName(PARAM_REPORT_URL).AsString;
+                    tag = axGRPrintViewer1.Report.ParameterByName(PARAM_REPORT_URL).AsString;
                     JObject tagJson = JObject.Parse(tag);
                     // Both downloads run on a pool thread so the window stays responsive while the
                     // loading notice is shown. Results come back to the UI thread through
