@@ -67,7 +67,7 @@ namespace CNISClient.Services
             // this must run on the UI thread.
             Timer timer = new Timer();
             timer.Interval = 500;//delay finish(0.5) then open the viewer
-            timer.Tick += new EventHandler((s, sa) =>
+            timer.Tick += (s, sa) =>
             {
                 // Disabled first so Tick fires only once. The modal ShowDialog below pumps
                 // messages and would otherwise raise it again every 500 ms.
@@ -84,7 +84,7 @@ namespace CNISClient.Services
                 }
 
 
-            });
+            };
             timer.Enabled = true;
             // Returning null makes ExecFun send nothing; the only reply is sent from the Tick
             // handler.

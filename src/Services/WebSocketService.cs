@@ -108,7 +108,7 @@ namespace CNISClient.Services
             // 所有已连接的器户端
             var allSockets = new List<IWebSocketConnection>();
             // 启动WS服务，只在本机回环地址上监听（服务端证书也只签给127.0.0.1和localhost）
-            server = new WebSocketServer(string.Format("wss://127.0.0.1:33444"), false);
+            server = new WebSocketServer("wss://127.0.0.1:33444", false);
             server.RestartAfterListenError = true;
             server.Certificate = certificate;
             server.Start(socket =>

@@ -125,8 +125,7 @@ namespace CNISClient.Common.Utils {
             if (log.IsDebugEnabled) {
                 log.Debug("请求开始, " + method + " " + url + " " + data);
             }
-            WebRequest httpReq;
-            httpReq = WebRequest.Create(url);
+            WebRequest httpReq = WebRequest.Create(url);
             // Only HttpWebRequest gets the method, headers, timeouts and body. Other request types
             // go out with defaults and data is ignored.
             if (httpReq is HttpWebRequest) {

@@ -1029,7 +1029,7 @@ namespace CNISClient.Forms.Report.Common
             if ( this.pdfViewer.Document != null && this.pdfViewer.Document.PageCount > 0 )
             {
                 this.pdfViewer.Renderer.Page = 0;
-                this.txtCurrentPage.Text = this.txtCurrentPage.Text = Convert.ToString( this.pdfViewer.Renderer.Page + 1 );
+                this.txtCurrentPage.Text = Convert.ToString( this.pdfViewer.Renderer.Page + 1 );
             }
         }
 

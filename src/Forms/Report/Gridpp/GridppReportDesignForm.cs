@@ -100,13 +100,13 @@ namespace CNISClient.Forms.Report.Gridpp
         {
             //接管数据请求的行为
             this.axGRDesigner1.DefaultAction = false;
-            LoadReportData(e.report, new LoadReportDataCallback((report, loaded, data) => {
+            LoadReportData(e.report, (report, loaded, data) => {
                 if (loaded)
                 {
                     // 将查询到的数据加载到报表中
                     report.LoadDataFromXML(data);
                 }
-            }));
+            });
             
         }
 
@@ -125,8 +125,8 @@ namespace CNISClient.Forms.Report.Gridpp
                 {
                     MessageBox.Show("明细网格没有定义定义QuerySQL", "提示");
                 }
-                LoadReportData(tempReport, new LoadReportDataCallback((currReport, loaded, data) => {
-                }));
+                LoadReportData(tempReport, (currReport, loaded, data) => {
+                });
             }
         }
 
