@@ -179,7 +179,7 @@ namespace CNISClient.Forms.Report.Gridpp
             {
                     List<ReportQueryItem> queryItems = BuildFromSelfSQL(report);
                     Result<String> result = CNISClient.Common.Utils.HttpUtils.POST<string>(System.Configuration.ConfigurationManager.AppSettings["ReportQueryUrl"], queryItems, "application/json", "UTF-8");
-                    if (result.code == 0)
+                    if (result.code == Result<String>.SUCCESS_CODE)
                     {
                         callback(report, true, result.data);
                     }
