@@ -20,7 +20,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using X509Certificate2 = Org.BouncyCastle.X509.X509Certificate;
 
 
 namespace CNISClient.Utils
@@ -50,7 +49,7 @@ namespace CNISClient.Utils
             Pkcs12Store caStore = new Pkcs12StoreBuilder().Build();
             caStore.Load(fs, caPassword);
             X509CertificateEntry bcEntry = caStore.GetCertificate(caAlias);
-            X509Certificate2 caCert = bcEntry.Certificate;
+            X509Certificate caCert = bcEntry.Certificate;
             AsymmetricKeyEntry bcKeyEntry = caStore.GetKey(caAlias);
             AsymmetricKeyParameter caPrivateKey = bcKeyEntry.Key;
 
@@ -58,16 +57,16 @@ namespace CNISClient.Utils
             return GenerateRsaCertificateAsPkcs12(subjectName, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(days), clientPassword, caCert, caPrivateKey);
         }
 
-        private static byte[] GenerateRsaCertificateAsPkcs12(string subjectName, DateTime validStartDate, DateTime validEndDate, string password, X509Certificate2 caCert, AsymmetricKeyParameter caPrivateKey)
+        private static byte[] GenerateRsaCertificateAsPkcs12(string subjectName, DateTime validStartDate, DateTime validEndDate, string password, X509Certificate caCert, AsymmetricKeyParameter caPrivateKey)
         {
             // 生成RSA密钥对
             var keys = GenerateRsaKeys();
 
             // 生成证书主题
-            ArrayList list = new ArrayList(new DerObjectIdentifier[] { X509Name.CN, X509Name.OU, X509Name.O, X509Name.L, X509Name.ST, X509Name.C });
+            ArrayList ordering = new ArrayList(new DerObjectIdentifier[] { X509Name.CN, X509Name.OU, X509Name.O, X509Name.L, X509Name.ST, X509Name.C });
             // The ArrayList fixes the RDN order (CN, OU, O, L, ST, C); the Hashtable only supplies
             // the values.
-            Hashtable hashtable = new Hashtable()
+            Hashtable attributes = new Hashtable()
             {
                 [X509Name.CN] = subjectName,//Common Name
                 [X509Name.OU] = "TSD",//Organization Unit
@@ -77,7 +76,7 @@ namespace CNISClient.Utils
                 [X509Name.C] = "CN"//Country
             };
             // This name becomes the subject DN below; the issuer DN comes from caCert.
-            X509Name issuerName = new X509Name(list, hashtable);
+            X509Name subjectDN = new X509Name(ordering, attributes);
 
             // 生成证书
             SecureRandom random = new SecureRandom(new CryptoApiRandomGenerator());
@@ -96,7 +95,7 @@ namespace CNISClient.Utils
             certificateGenerator.SetIssuerDN(caCert.SubjectDN);
             certificateGenerator.SetNotBefore(validStartDate);
             certificateGenerator.SetNotAfter(validEndDate);
-            certificateGenerator.SetSubjectDN(issuerName);
+            certificateGenerator.SetSubjectDN(subjectDN);
             certificateGenerator.SetPublicKey(keys.Public);
 
             // 添加扩展信息
@@ -121,16 +120,16 @@ namespace CNISClient.Utils
             // 生成证书
             Org.BouncyCastle.X509.X509Certificate issuedCert = certificateGenerator.Generate(signatureFactory);
 
-            Dictionary<string, X509Certificate2> d = new Dictionary<string, X509Certificate2>();
+            Dictionary<string, X509Certificate> chain = new Dictionary<string, X509Certificate>();
 
             // Uses the first CN of the CA subject; a CA with no CN makes the indexer throw.
             string key = caCert.SubjectDN.GetValueList(X509Name.CN)[0].ToString();
-            d.Add(key, caCert);
+            chain.Add(key, caCert);
 
-            return GeneratePkcs12(keys, issuedCert, subjectName, password, d);
+            return GeneratePkcs12(keys, issuedCert, subjectName, password, chain);
         }
 
-        private static byte[] GeneratePkcs12(AsymmetricCipherKeyPair keys, Org.BouncyCastle.X509.X509Certificate cert, string subjectName, string password, Dictionary<string, X509Certificate2> chain)
+        private static byte[] GeneratePkcs12(AsymmetricCipherKeyPair keys, Org.BouncyCastle.X509.X509Certificate cert, string subjectName, string password, Dictionary<string, X509Certificate> chain)
         {
             // Fixed key: if the CA's CN is anything else, this throws KeyNotFoundException.
             var caCert = chain["Founder Intermediate CA"];
@@ -157,12 +156,12 @@ namespace CNISClient.Utils
             }
         }
 
-        private static IEnumerable<X509Certificate2> BuildCertificateChainBC(byte[] primary, IEnumerable<byte[]> additional)
+        private static IEnumerable<X509Certificate> BuildCertificateChainBC(byte[] primary, IEnumerable<byte[]> additional)
         {
             // Bouncy Castle
             var x509CertificateParser = new X509CertificateParser();
             var pkixCertPathBuilder = new PkixCertPathBuilder();
-            List<X509Certificate2> certificateChain = new List<X509Certificate2>();
+            List<X509Certificate> certificateChain = new List<X509Certificate>();
 
             var trustAnchors = new HashSet();
             foreach (var certBytes in additional)
@@ -184,7 +183,7 @@ namespace CNISClient.Utils
 
             PkixCertPathBuilderResult pkixCertPathBuilderResult = pkixCertPathBuilder.Build(pkixBuilderParameters);
 
-            return pkixCertPathBuilderResult.CertPath.Certificates.Cast<X509Certificate2>();
+            return pkixCertPathBuilderResult.CertPath.Certificates.Cast<X509Certificate>();
         }
 
         private static AsymmetricCipherKeyPair GenerateRsaKeys()

@@ -42,7 +42,7 @@ namespace CNISClient.Forms.Report.Gridpp
             this.rTF文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.pDF文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.hTML文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.wenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cSV文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.文本文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.图像文件ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
@@ -131,7 +131,7 @@ namespace CNISClient.Forms.Report.Gridpp
             this.rTF文件ToolStripMenuItem,
             this.pDF文件ToolStripMenuItem,
             this.hTML文件ToolStripMenuItem,
-            this.wenToolStripMenuItem,
+            this.cSV文件ToolStripMenuItem,
             this.文本文件ToolStripMenuItem,
             this.图像文件ToolStripMenuItem,
             this.toolStripSeparator2,
@@ -171,12 +171,12 @@ namespace CNISClient.Forms.Report.Gridpp
             this.hTML文件ToolStripMenuItem.Text = "HTML文件";
             this.hTML文件ToolStripMenuItem.Click += new System.EventHandler(this.hTML文件ToolStripMenuItem_Click);
             // 
-            // wenToolStripMenuItem
+            // cSV文件ToolStripMenuItem
             // 
-            this.wenToolStripMenuItem.Name = "wenToolStripMenuItem";
-            this.wenToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
-            this.wenToolStripMenuItem.Text = "CSV文件";
-            this.wenToolStripMenuItem.Click += new System.EventHandler(this.wenToolStripMenuItem_Click);
+            this.cSV文件ToolStripMenuItem.Name = "cSV文件ToolStripMenuItem";
+            this.cSV文件ToolStripMenuItem.Size = new System.Drawing.Size(173, 22);
+            this.cSV文件ToolStripMenuItem.Text = "CSV文件";
+            this.cSV文件ToolStripMenuItem.Click += new System.EventHandler(this.cSV文件ToolStripMenuItem_Click);
             // 
             // 文本文件ToolStripMenuItem
             // 
@@ -278,7 +278,7 @@ namespace CNISClient.Forms.Report.Gridpp
         private System.Windows.Forms.ToolStripMenuItem rTF文件ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pDF文件ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem hTML文件ToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem wenToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem cSV文件ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem 关闭窗口XToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem 文本文件ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem 图像文件ToolStripMenuItem;

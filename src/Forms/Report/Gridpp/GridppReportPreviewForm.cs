@@ -240,7 +240,7 @@ namespace CNISClient.Forms.Report.Gridpp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void wenToolStripMenuItem_Click(object sender, EventArgs e)
+        private void cSV文件ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             axGRPrintViewer1.Report.ExportDirect(GRExportType.gretCSV, axGRPrintViewer1.Report.Title + ".csv", true, true);
         }
