@@ -118,7 +118,7 @@ namespace CNISClient.Utils
 
 
             // 生成证书
-            Org.BouncyCastle.X509.X509Certificate issuedCert = certificateGenerator.Generate(signatureFactory);
+            X509Certificate issuedCert = certificateGenerator.Generate(signatureFactory);
 
             Dictionary<string, X509Certificate> chain = new Dictionary<string, X509Certificate>();
 
@@ -129,7 +129,7 @@ namespace CNISClient.Utils
             return GeneratePkcs12(keys, issuedCert, subjectName, password, chain);
         }
 
-        private static byte[] GeneratePkcs12(AsymmetricCipherKeyPair keys, Org.BouncyCastle.X509.X509Certificate cert, string subjectName, string password, Dictionary<string, X509Certificate> chain)
+        private static byte[] GeneratePkcs12(AsymmetricCipherKeyPair keys, X509Certificate cert, string subjectName, string password, Dictionary<string, X509Certificate> chain)
         {
             // Fixed key: if the CA's CN is anything else, this throws KeyNotFoundException.
             var caCert = chain["Founder Intermediate CA"];
